@@ -1,0 +1,102 @@
+global using System;
+global using System.Collections.Generic;
+global using System.Linq;
+global using System.Security.Cryptography;
+using System.Data;
+using System.Reflection;
+using ObviRia.DataAnnotations;
+using ObviRia.Models;
+
+namespace ObviRia;
+
+public class BarCodeService
+{
+    public BarCodeData? GetData(string barCode, char separator = '|')
+    {
+        var codes = new BarCodeData();
+        if (string.IsNullOrEmpty(barCode)) return null;
+        var assembly = typeof(BarCodeData);
+
+        var props = assembly.GetProperties().Where(b => b.GetCustomAttribute<BarCodeAiAttribute>() is not null)
+                                            .Select(a => new BarCodePropertyAi(a, a.GetCustomAttribute<BarCodeAiAttribute>()!)).ToList();
+
+        var propStrings = barCode.Split(separator).ToList();
+        var isFound = false;
+        for (var i = 0; i < propStrings.Count; i++)
+        {
+            var prop = propStrings[i];
+            var propType = (BarCodePropertyAi?)null;
+            var propValue = string.Empty;
+            try
+            {
+                foreach (var property in props.OrderByDescending(a => a.BarCodeAi.Ai.Length).ToList())
+                {
+                    try
+                    {
+                        if (prop.Length < property.BarCodeAi.Ai.Length)
+                        {
+                            continue;
+                        }
+
+                        if (prop.Substring(0, property.BarCodeAi.Ai.Length) != property.BarCodeAi.Ai)
+                        {
+                            continue;
+                        }
+
+                        var temp = new string(prop.Skip(property.BarCodeAi.Ai.Length).ToArray());
+                        if (temp.Length < property.BarCodeAi.MinLength)
+                        {
+                            continue;
+                        }
+
+                        propValue = temp;
+                        if (temp.Length > property.BarCodeAi.MaxLength)
+                        {
+                            propStrings.Add(new string(temp.Skip(property.BarCodeAi.MaxLength)
+                                                           .ToArray()));
+                            propValue = temp.Substring(0, property.BarCodeAi.MaxLength);
+                        }
+
+                        propType = property;
+                        break;
+                    }
+                    catch (Exception)
+                    {
+
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+            if (propType is not null)
+            {
+                isFound = true;
+                if (propType.PropertyInfo.PropertyType == typeof(string))
+                {
+                    propType.PropertyInfo.SetValue(codes, propValue);
+                }
+                else if (propType.PropertyInfo.PropertyType == typeof(int?))
+                {
+                    if (int.TryParse(propValue, out int devL))
+                    {
+                        propType.PropertyInfo.SetValue(codes, devL);
+                    }
+                }
+                else if (propType.PropertyInfo.PropertyType == typeof(DateTime?) &&
+                    DateTime.TryParseExact(propValue, "yyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None,
+                        out DateTime valueRoundedD))
+                {
+                    propType.PropertyInfo.SetValue(codes, valueRoundedD);
+                }
+            }
+        }
+        if (isFound)
+        {
+            return codes;
+        }
+        return null;
+    }
+}
