@@ -144,7 +144,7 @@ namespace ObviRia
             }
             if (string.IsNullOrEmpty(barCode128Value))
                 return null;
-            barCode128Value = Code128Helper.EncodeBarCodeString(barCode128Value, 'Ê');
+            barCode128Value = Code128Helper.EncodeBarCodeString(barCode128Value, separatorChr);
             return (barCode128Value, textToPrintValue);
         }
         /// <summary>
@@ -167,7 +167,7 @@ namespace ObviRia
                 barCode128Value = barCode128Value.TrimEnd(separatorChr);
             }
             if (encoded)
-                return Code128Helper.EncodeBarCodeString(barCode128Value, 'Ê');
+                return Code128Helper.EncodeBarCodeString(barCode128Value, separatorChr);
             return barCode128Value;
         }
         /// <summary>
@@ -300,7 +300,7 @@ namespace ObviRia
                 return null;
             if (value.GetType() != typeof(DateOnly) && value.GetType() != typeof(DateOnly?))
                 return null;
-            string dateStr = value.ToString("yyMMdd");
+            string dateStr = value.ToString("yyMMdd", System.Globalization.CultureInfo.InvariantCulture);
             string ai = property.Code128Ai.Ai;
             return FormatValueWithAi(ai, dateStr, asText);
         }
@@ -332,9 +332,11 @@ namespace ObviRia
             if (value.DecimalPlaces > property.Code128Ai.MaxLength)
                 return null;
             var valueDecimal = (value.Value ?? 0) * (decimal)Math.Pow(10, value.DecimalPlaces ?? 0);
-            string valueStr = new([.. valueDecimal.ToString("0").TakeLast(property.Code128Ai.MaxLength)]);
+            string valueStr = valueDecimal.ToString("0");
+            if (valueStr.Length > property.Code128Ai.MaxLength)
+                return null;
             valueStr = valueStr.PadLeft(property.Code128Ai.MinLength, '0');
-            string ai = property.Code128Ai.Ai + value.DecimalPlaces.ToString();
+            string ai = property.Code128Ai.Ai + (value.DecimalPlaces ?? 0).ToString();
             return FormatValueWithAi(ai, valueStr, asText);
 
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using ObviRia.Extensions;
 using ObviRia.Helpers;
@@ -46,8 +47,12 @@ public class BarCodeTests
     {
         Assert.Equal("10LOT1", service.GetAiValue("LOT1", nameof(Code128.Lot)));
         Assert.Equal("3712", service.GetAiValue(12, nameof(Code128.Count)));
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // Buddhist calendar: 2020 is 2563
         Assert.Equal("17201231", service.GetAiValue(new DateOnly(2020, 12, 31), nameof(Code128.DueDate)));
+        CultureInfo.CurrentCulture = culture;
         Assert.Equal("3102001250", service.GetAiValue(new Code128DecimalValue { DecimalPlaces = 2, Value = 12.5m }, nameof(Code128.NetWeight)));
+        Assert.Equal("3100000012", service.GetAiValue(new Code128DecimalValue { Value = 12m }, nameof(Code128.NetWeight)));
         Assert.Equal("(10) LOT1", service.GetAiValue("LOT1", nameof(Code128.Lot), true));
     }
 
@@ -56,6 +61,7 @@ public class BarCodeTests
     {
         Assert.Null(service.GetAiValue(new string('A', 21), nameof(Code128.Lot)));
         Assert.Null(service.GetAiValue(123456789, nameof(Code128.Count)));
+        Assert.Null(service.GetAiValue(new Code128DecimalValue { DecimalPlaces = 2, Value = 12345.67m }, nameof(Code128.NetWeight)));
         Assert.Null(service.GetAiValue((int?)null, nameof(Code128.Count)));
         Assert.Null(service.GetAiValue("LOT1", "NoSuchProperty"));
     }
@@ -65,6 +71,7 @@ public class BarCodeTests
     {
         // Start C, FNC1, 10, 99, 00, Code B, A, B; check (105+102+2*10+3*99+0+5*100+6*33+7*34) % 103 = 18 -> '2'; stop.
         Assert.Equal("ÍÊ*ÇÂÈAB2Î ", Code128Helper.EncodeBarCodeString("Ê109900AB"));
+        Assert.Equal("ÍÊ*ÇÂÈAB2Î ", Code128Helper.EncodeBarCodeString("\u001D109900AB", '\u001D'));
     }
 
     [Fact]
@@ -85,6 +92,7 @@ public class BarCodeTests
 
         Assert.Equal(expected, service.GetBarCodeStrings(data));
         Assert.Equal(windows ? "Ê0112345678901231Ê10AB" : null, service.GetBarCodeStringToPrint(data, encoded: false));
+        Assert.Equal(expected?.Item1, service.GetBarCodeStringToPrint(data, '|'));
         Assert.Equal(windows ? "(01) 12345678901231 (10) AB" : null, service.GetBarCodeStringAsText(data));
     }
 
@@ -101,12 +109,13 @@ public class BarCodeTests
     public void BarCodeService_ReadsIntoBarCodeData()
     {
         var barCodeService = new BarCodeService();
-        var data = barCodeService.GetData("01123456789012311520123110LOT1|3712")!;
+        var data = barCodeService.GetData("01123456789012311520123110LOT1|3712|3102001250")!;
 
         Assert.Equal("12345678901231", data.Gtin);
         Assert.Equal(new DateTime(2020, 12, 31), data.DueDate);
         Assert.Equal("LOT1", data.Lot);
         Assert.Equal(12, data.Count);
+        Assert.Equal(12.5m, data.NetWeight);
         Assert.Null(barCodeService.GetData(""));
     }
 }

@@ -27,6 +27,7 @@ public class BarCodeService
             var prop = propStrings[i];
             var propType = (BarCodePropertyAi?)null;
             var propValue = string.Empty;
+            var decimalPlaces = 0;
             try
             {
                 foreach (var property in props.OrderByDescending(a => a.BarCodeAi.Ai.Length).ToList())
@@ -43,7 +44,15 @@ public class BarCodeService
                             continue;
                         }
 
-                        var temp = new string(prop.Skip(property.BarCodeAi.Ai.Length).ToArray());
+                        var aiLength = property.BarCodeAi.Ai.Length;
+                        if (property.PropertyInfo.PropertyType == typeof(decimal?))
+                        {
+                            // The digit after the AI is the number of decimal places: 3102 = two
+                            decimalPlaces = int.Parse(prop.Substring(aiLength, 1));
+                            aiLength++;
+                        }
+
+                        var temp = new string(prop.Skip(aiLength).ToArray());
                         if (temp.Length < property.BarCodeAi.MinLength)
                         {
                             continue;
@@ -90,6 +99,13 @@ public class BarCodeService
                         out DateTime valueRoundedD))
                 {
                     propType.PropertyInfo.SetValue(codes, valueRoundedD);
+                }
+                else if (propType.PropertyInfo.PropertyType == typeof(decimal?))
+                {
+                    if (int.TryParse(propValue, out int weight))
+                    {
+                        propType.PropertyInfo.SetValue(codes, weight / (decimal)Math.Pow(10, decimalPlaces));
+                    }
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace ObviRia.Helpers
             int code128Symbol = barCodeData[0];
 
             EncodeTypes.EncodeType currentEncodeType = null;
-            if (code128Symbol == 202)
+            if (code128Symbol == separator)
                 currentEncodeType = EncodeTypes.C;
             else if (size > 4 && IsNumber(SafeSubstring(barCodeData, 0, 4).Trim()))
                 currentEncodeType = EncodeTypes.C;
@@ -32,7 +32,8 @@ namespace ObviRia.Helpers
                 char ch = barCodeData[j];
                 if (ch == separator)
                 {
-                    result += separator;
+                    // FNC1 in the font
+                    result += "Ê";
                     continue;
                 }
                 if ((j < size - 2 && IsNumber(SafeSubstring(barCodeData, j, 1).Trim()) && IsNumber(SafeSubstring(barCodeData, j + 1, 1).Trim()) && IsNumber(SafeSubstring(barCodeData, j, 4).Trim()))
