@@ -12,21 +12,21 @@ namespace ObviRia.Helpers
             char endCode = 'Î';
 
             int size = barCodeData.Length;
-            int code128Symbol = barCodeData[0];
+            int firstChar = barCodeData[0];
 
             EncodeTypes.EncodeType currentEncodeType = null;
-            if (code128Symbol == separator)
+            if (firstChar == separator)
                 currentEncodeType = EncodeTypes.C;
             else if (size > 4 && IsNumber(SafeSubstring(barCodeData, 0, 4).Trim()))
                 currentEncodeType = EncodeTypes.C;
-            else if (code128Symbol >= 32 && code128Symbol <= 126)
+            else if (firstChar >= 32 && firstChar <= 126)
                 currentEncodeType = EncodeTypes.B;
-            else if (code128Symbol < 32)
+            else if (firstChar < 32)
                 currentEncodeType = EncodeTypes.A;
 
             if (currentEncodeType == null)
                 return string.Empty;
-            var startIndex = currentEncodeType.Separator;
+            var startCode = currentEncodeType.StartCode;
             for (int j = 0; j < size; j++)
             {
                 char ch = barCodeData[j];
@@ -44,18 +44,18 @@ namespace ObviRia.Helpers
                         result += "Ç";
                         currentEncodeType = EncodeTypes.C;
                     }
-                    int result2 = int.Parse(barCodeData.Substring(j, 2));
-                    if (result2 == 0)
+                    int pair = int.Parse(barCodeData.Substring(j, 2));
+                    if (pair == 0)
                     {
                         result += "Â";
                     }
-                    else if (result2 > 94)
+                    else if (pair > 94)
                     {
-                        result += (char)(result2 + 100);
+                        result += (char)(pair + 100);
                     }
                     else
                     {
-                        result += (char)(result2 + 32);
+                        result += (char)(pair + 32);
                     }
                     j++;
                 }
@@ -96,43 +96,43 @@ namespace ObviRia.Helpers
                     }
                 }
             }
-            int num = startIndex - 100;
+            int checksum = startCode - 100;
             size = result.Length;
             for (int k = 0; k < size; k++)
             {
-                char ch2 = result[k];
-                int num2;
-                if (ch2 == 'Â')
+                char symbol = result[k];
+                int symbolValue;
+                if (symbol == 'Â')
                 {
-                    num2 = 0;
+                    symbolValue = 0;
                 }
-                else if (ch2 < 135)
+                else if (symbol < 135)
                 {
-                    num2 = ch2 - 32;
+                    symbolValue = symbol - 32;
                 }
                 else
                 {
-                    num2 = ch2 - 100;
+                    symbolValue = symbol - 100;
                 }
-                num += num2 * (k + 1);
+                checksum += symbolValue * (k + 1);
             }
-            int num3 = num % 103;
-            int code128Symbol2;
-            if (num3 == 0)
+            int checkValue = checksum % 103;
+            int checkCode;
+            if (checkValue == 0)
             {
-                code128Symbol2 = 194;
+                checkCode = 194;
             }
-            else if (num3 < 95)
+            else if (checkValue < 95)
             {
-                code128Symbol2 = num3 + 32;
+                checkCode = checkValue + 32;
             }
             else
             {
-                code128Symbol2 = num3 + 100;
+                checkCode = checkValue + 100;
             }
             // we should use "Â" as 128A and 128B (use of space) to work correctly with the font we are using
             result = result.Replace(' ', 'Â');
-            result = startIndex + result + (char)code128Symbol2 + endCode + " ";
+            result = startCode + result + (char)checkCode + endCode + " ";
             return result;
         }
         private static bool IsNumber(string input)
@@ -163,14 +163,14 @@ namespace ObviRia.Helpers
 
             public class EncodeType
             {
-                public EncodeType(string type, char separator)
+                public EncodeType(string type, char startCode)
                 {
                     Type = type;
-                    Separator = separator;
+                    StartCode = startCode;
                 }
 
                 public string Type { get; private set; }
-                public char Separator { get; private set; }
+                public char StartCode { get; private set; }
             }
         }
     }
