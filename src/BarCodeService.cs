@@ -15,9 +15,7 @@ public class BarCodeService
     {
         var codes = new BarCodeData();
         if (string.IsNullOrEmpty(barCode)) return null;
-        var assembly = typeof(BarCodeData);
-
-        var props = assembly.GetProperties().Where(b => b.GetCustomAttribute<BarCodeAiAttribute>() is not null)
+        var props = typeof(BarCodeData).GetProperties().Where(b => b.GetCustomAttribute<BarCodeAiAttribute>() is not null)
                                             .Select(a => new BarCodePropertyAi(a, a.GetCustomAttribute<BarCodeAiAttribute>()!)).ToList();
 
         var propStrings = barCode.Split(separator).ToList();
@@ -25,7 +23,7 @@ public class BarCodeService
         for (var i = 0; i < propStrings.Count; i++)
         {
             var prop = propStrings[i];
-            var propType = (BarCodePropertyAi?)null;
+            BarCodePropertyAi? resultProperty = null;
             var propValue = string.Empty;
             var decimalPlaces = 0;
             try
@@ -52,21 +50,21 @@ public class BarCodeService
                             aiLength++;
                         }
 
-                        var temp = new string(prop.Skip(aiLength).ToArray());
-                        if (temp.Length < property.BarCodeAi.MinLength)
+                        var value = new string(prop.Skip(aiLength).ToArray());
+                        if (value.Length < property.BarCodeAi.MinLength)
                         {
                             continue;
                         }
 
-                        propValue = temp;
-                        if (temp.Length > property.BarCodeAi.MaxLength)
+                        propValue = value;
+                        if (value.Length > property.BarCodeAi.MaxLength)
                         {
-                            propStrings.Add(new string(temp.Skip(property.BarCodeAi.MaxLength)
+                            propStrings.Add(new string(value.Skip(property.BarCodeAi.MaxLength)
                                                            .ToArray()));
-                            propValue = temp.Substring(0, property.BarCodeAi.MaxLength);
+                            propValue = value.Substring(0, property.BarCodeAi.MaxLength);
                         }
 
-                        propType = property;
+                        resultProperty = property;
                         break;
                     }
                     catch (Exception)
@@ -80,31 +78,31 @@ public class BarCodeService
 
             }
 
-            if (propType is not null)
+            if (resultProperty is not null)
             {
                 isFound = true;
-                if (propType.PropertyInfo.PropertyType == typeof(string))
+                if (resultProperty.PropertyInfo.PropertyType == typeof(string))
                 {
-                    propType.PropertyInfo.SetValue(codes, propValue);
+                    resultProperty.PropertyInfo.SetValue(codes, propValue);
                 }
-                else if (propType.PropertyInfo.PropertyType == typeof(int?))
+                else if (resultProperty.PropertyInfo.PropertyType == typeof(int?))
                 {
-                    if (int.TryParse(propValue, out int devL))
+                    if (int.TryParse(propValue, out int value))
                     {
-                        propType.PropertyInfo.SetValue(codes, devL);
+                        resultProperty.PropertyInfo.SetValue(codes, value);
                     }
                 }
-                else if (propType.PropertyInfo.PropertyType == typeof(DateTime?) &&
+                else if (resultProperty.PropertyInfo.PropertyType == typeof(DateTime?) &&
                     DateTime.TryParseExact(propValue, "yyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None,
-                        out DateTime valueRoundedD))
+                        out DateTime dateValue))
                 {
-                    propType.PropertyInfo.SetValue(codes, valueRoundedD);
+                    resultProperty.PropertyInfo.SetValue(codes, dateValue);
                 }
-                else if (propType.PropertyInfo.PropertyType == typeof(decimal?))
+                else if (resultProperty.PropertyInfo.PropertyType == typeof(decimal?))
                 {
                     if (int.TryParse(propValue, out int weight))
                     {
-                        propType.PropertyInfo.SetValue(codes, weight / (decimal)Math.Pow(10, decimalPlaces));
+                        resultProperty.PropertyInfo.SetValue(codes, weight / (decimal)Math.Pow(10, decimalPlaces));
                     }
                 }
             }
