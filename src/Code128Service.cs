@@ -23,7 +23,7 @@ namespace ObviRia
                 return null;
             List<Code128PropertyAi> codes = typeof(Code128).GetProperties().Where(b => b.GetCustomAttribute<Code128AiAttribute>() != null).Select(a => new Code128PropertyAi(a, a.GetCustomAttribute<Code128AiAttribute>())).ToList();
             List<string> inputBarCodes = barCode.Split(separator).ToList();
-            bool reset = false;
+            bool isFound = false;
             for (int j = 0; j < inputBarCodes.Count; j++)
             {
                 var fullStr = inputBarCodes[j];
@@ -83,7 +83,7 @@ namespace ObviRia
                 }
                 if (resultCode != null)
                 {
-                    reset = true;
+                    isFound = true;
                     if (resultCode.PropertyInfo.PropertyType == typeof(string))
                     {
                         resultCode.PropertyInfo.SetValue(result, resultString);
@@ -100,12 +100,12 @@ namespace ObviRia
                         if (decimalPlaces.HasValue && int.TryParse(resultString, out int value))
                         {
                             decimal valueDecimal = value / (decimal)(Math.Pow(10, decimalPlaces.Value));
-                            var valGtin = new Code128DecimalValue
+                            var propertyValue = new Code128DecimalValue
                             {
                                 DecimalPlaces = decimalPlaces.Value,
                                 Value = valueDecimal,
                             };
-                            resultCode.PropertyInfo.SetValue(result, valGtin);
+                            resultCode.PropertyInfo.SetValue(result, propertyValue);
                         }
                     }
                     else if (resultCode.PropertyInfo.PropertyType == typeof(DateOnly?) && DateOnly.TryParseExact(resultString, "yyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateOnly dateValue))
@@ -115,7 +115,7 @@ namespace ObviRia
 
                 }
             }
-            if (reset)
+            if (isFound)
                 return result;
             return null;
         }

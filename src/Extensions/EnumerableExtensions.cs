@@ -16,7 +16,7 @@ internal static class EnumerableExtensions
     {
         var arr = self as T[] ?? self.ToArray();
         var size = arr.Length;
-        var radon = new Random();
-        return arr.ElementAtOrDefault(radon.Next(Math.Max(size, 1)));
+        var random = new Random();
+        return arr.ElementAtOrDefault(random.Next(Math.Max(size, 1)));
     }
 }
